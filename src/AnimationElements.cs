@@ -251,6 +251,10 @@ public class AnimationElements : MonoBehaviour
         RetryImg.enabled = false;
         RetryBtn.interactable = false;
         RetryBtn.gameObject.SetActive(false);
+        // Brings back the Bat button that the wicket locked and AdOrRetry hid.
+        BatImg.enabled = true;
+        BatBtn.interactable = true;
+        BatBtn.gameObject.SetActive(true);
         Score = 0;
         Round = 0;
         UpdateScoreboard();
