@@ -136,7 +136,7 @@ public class GameScene
             int round = Elements.Round;
             Frames(0.5f);
             Elements.AnimationDone();
-            while (batsman.BatsmanAnim.GetInteger("Runs") > 0)
+            for (int run = 0; run < runs; run++)
             {
                 Frames(0.5f);
                 batsman.RunComplete();
