@@ -8,7 +8,10 @@ namespace GoogleMobileAds.Api
     {
         public class Builder
         {
-            public AdRequest Build() { return new AdRequest(); }
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
         }
     }
 
@@ -31,7 +34,10 @@ namespace GoogleMobileAds.Api
             this.adUnitId = adUnitId;
         }
 
-        public bool IsLoaded() { return loaded; }
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
 
         public void LoadAd(AdRequest request)
         {

@@ -19,8 +19,15 @@ namespace UnityEngine.Events
     {
         UnityAction calls;
 
-        public void AddListener(UnityAction call) { calls += call; }
-        public void Invoke() { calls?.Invoke(); }
+        public void AddListener(UnityAction call)
+        {
+            calls += call;
+        }
+
+        public void Invoke()
+        {
+            calls?.Invoke();
+        }
     }
 }
 

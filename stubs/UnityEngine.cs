@@ -102,13 +102,40 @@ namespace UnityEngine
     {
         readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
 
-        public void SetTrigger(string name) { parameters[name] = 1; }
-        public void ResetTrigger(string name) { parameters[name] = 0; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out float value) ? value : 0; }
-        public int GetInteger(string name) { return (int)GetFloat(name); }
-        public bool GetBool(string name) { return GetFloat(name) != 0; }
+        public void SetTrigger(string name)
+        {
+            parameters[name] = 1;
+        }
+
+        public void ResetTrigger(string name)
+        {
+            parameters[name] = 0;
+        }
+
+        public void SetInteger(string name, int value)
+        {
+            parameters[name] = value;
+        }
+
+        public void SetFloat(string name, float value)
+        {
+            parameters[name] = value;
+        }
+
+        public float GetFloat(string name)
+        {
+            return parameters.TryGetValue(name, out float value) ? value : 0;
+        }
+
+        public int GetInteger(string name)
+        {
+            return (int)GetFloat(name);
+        }
+
+        public bool GetBool(string name)
+        {
+            return GetFloat(name) != 0;
+        }
     }
 
     public struct AnimatorStateInfo
@@ -154,8 +181,15 @@ namespace UnityEngine
         public float pitch = 1;
         public bool isPlaying;
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play()
+        {
+            isPlaying = true;
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
     }
 
     public class Sprite
