@@ -119,13 +119,13 @@ public class GameScene
     }
 
     /// <summary>
-    /// The player taps Bat as the ball is at depth z. Returns the runs the batsman sets off for, or 0
-    /// when the ball takes the wicket (or no ball is coming).
+    /// The player taps Bat as the ball is at depth z. Returns the runs the batsman sets off for, 0
+    /// when the ball takes the wicket, or -1 when the game is over and no ball is coming.
     /// </summary>
     public int Bat(float z)
     {
         if (Elements.IsGameOver)
-            return 0;
+            return -1;
         var batsman = Elements.Batsman;
         batsman.BatRad.Ball.position = new Vector3(0, 0, z);
         if (Elements.BatBtn.gameObject.activeSelf && Elements.BatBtn.interactable)

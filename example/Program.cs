@@ -20,7 +20,7 @@ foreach (string arg in args)
     var shots = Screenshots();
     if (float.TryParse(arg, out float z))
     {
-        int runs = game.IsGameOver ? -1 : scene.Bat(z);
+        int runs = scene.Bat(z);
         done = runs < 0 ? "no ball, " : runs == 0 ? "out, " : $"bat type {game.Anim.GetInteger("BatType")}, runs {runs}, ";
     }
     else if (arg == "retry")
