@@ -128,6 +128,8 @@ public class AdScript : MonoBehaviour
 
     public void AdClosed(object sender, EventArgs args)
     {
+        // The closed ad was already replaced when it was shown, so release it.
+        ((InterstitialAd)sender).Destroy();
         if (ClosedTrigger != null)
             ClosedTrigger.Invoke();
     }

@@ -12,6 +12,7 @@ public class SpriteAnimator : MonoBehaviour
     private float DelayPerFrame;
     private bool Playing;
     private int pos;
+    private Coroutine Loop;
 
     private void Awake()
     {
@@ -25,7 +26,10 @@ public class SpriteAnimator : MonoBehaviour
     {
         Playing = true;
         pos = 0;
-        StartCoroutine(PlayEnum());
+        // A loop still in its wait from an earlier Play would otherwise run beside the new one.
+        if (Loop != null)
+            StopCoroutine(Loop);
+        Loop = StartCoroutine(PlayEnum());
     }
 
     IEnumerator PlayEnum()

@@ -16,15 +16,8 @@ namespace UnityEngine
     {
         internal static List<GameObject> Objects = new List<GameObject>();
         internal static HashSet<KeyCode> Pressed = new HashSet<KeyCode>();
-        static List<Routine> routines = new List<Routine>();
+        internal static List<Coroutine> routines = new List<Coroutine>();
         static int frame;
-
-        class Routine
-        {
-            public IEnumerator Body;
-            public float Left;
-            public int Since;
-        }
 
         public static void NewScene()
         {
@@ -68,14 +61,15 @@ namespace UnityEngine
             Pressed.Clear();
         }
 
-        internal static void Run(IEnumerator body)
+        internal static Coroutine Run(IEnumerator body)
         {
-            var r = new Routine { Body = body };
+            var r = new Coroutine { Body = body };
             routines.Add(r);
             Advance(r);
+            return r;
         }
 
-        static void Advance(Routine r)
+        static void Advance(Coroutine r)
         {
             if (!r.Body.MoveNext())
             {
@@ -143,10 +137,22 @@ namespace UnityEngine
     {
         internal bool Started;
 
-        public void StartCoroutine(IEnumerator routine)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
-            Engine.Run(routine);
+            return Engine.Run(routine);
         }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            Engine.routines.Remove(routine);
+        }
+    }
+
+    public class Coroutine
+    {
+        internal IEnumerator Body;
+        internal float Left;
+        internal int Since;
     }
 
     public class WaitForSeconds

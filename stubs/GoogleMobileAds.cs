@@ -55,5 +55,14 @@ namespace GoogleMobileAds.Api
             loaded = false;
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        // Drops the ad and its handlers.
+        public void Destroy()
+        {
+            loaded = false;
+            OnAdLoaded = null;
+            OnAdClosed = null;
+            OnAdFailedToLoad = null;
+        }
     }
 }

@@ -217,6 +217,12 @@ public class GameTests : IDisposable
         worm.Stop();
         Engine.Step(1 / worm.FPS);
         Assert.Same(worm.Sprites[2], renderer.sprite);
+        // Stop and Play within one wait: only the new loop runs, one sprite a frame.
+        worm.Play();
+        worm.Stop();
+        worm.Play();
+        Engine.Step(1 / worm.FPS);
+        Assert.Same(worm.Sprites[1], renderer.sprite);
     }
 
     [Fact]
