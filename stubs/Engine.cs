@@ -16,14 +16,14 @@ namespace UnityEngine
     {
         internal static List<GameObject> Objects = new List<GameObject>();
         internal static HashSet<KeyCode> Pressed = new HashSet<KeyCode>();
-        internal static List<Coroutine> routines = new List<Coroutine>();
+        internal static List<Coroutine> Routines = new List<Coroutine>();
         static int frame;
 
         public static void NewScene()
         {
             Objects.Clear();
             Pressed.Clear();
-            routines.Clear();
+            Routines.Clear();
             Time.timeScale = 1;
             Application.NewScene();
         }
@@ -49,7 +49,7 @@ namespace UnityEngine
             Time.deltaTime = seconds * Time.timeScale;
             foreach (var b in behaviours.Where(b => b.enabled && b.gameObject.activeSelf))
                 Call(b, "Update");
-            foreach (var r in routines.ToList())
+            foreach (var r in Routines.ToList())
             {
                 // A wait begun in this frame is first counted down in the next one.
                 if (r.Since == frame)
@@ -64,7 +64,7 @@ namespace UnityEngine
         internal static Coroutine Run(IEnumerator body)
         {
             var r = new Coroutine { Body = body };
-            routines.Add(r);
+            Routines.Add(r);
             Advance(r);
             return r;
         }
@@ -73,7 +73,7 @@ namespace UnityEngine
         {
             if (!r.Body.MoveNext())
             {
-                routines.Remove(r);
+                Routines.Remove(r);
                 return;
             }
             r.Left = r.Body.Current is WaitForSeconds wait ? wait.Seconds : 0;
@@ -144,7 +144,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine)
         {
-            Engine.routines.Remove(routine);
+            Engine.Routines.Remove(routine);
         }
     }
 
