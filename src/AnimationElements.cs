@@ -52,7 +52,7 @@ public class AnimationElements : MonoBehaviour
         
         // Replaces the Inspector curve with an ease from speed 1 at Round 1 to speed 50 at Round
         // 100, flat at both ends.
-        var start = new Keyframe(1, 1, 000, 000);
+        var start = new Keyframe(1, 1, 0, 0);
         var stop = new Keyframe(100, 50, 0, 0);
         SpeedCurve.keys = new Keyframe[] { }; // Empty existing AnimationCurve
         SpeedCurve.AddKey(start); // At the first Round, 'ThrowSpeed' will be set to 1
