@@ -39,12 +39,12 @@ public class TextureOffset: MonoBehaviour
         atlasSizeY = rend.sharedMaterial.mainTexture.height;
 
 
-        factorW = (float)w / (float)atlasSizeX;
-        factorH = (float)h / (float)atlasSizeY;
+        factorW = (float)w / atlasSizeX;
+        factorH = (float)h / atlasSizeY;
 
-        factorX = (float)x / (float)atlasSizeX;
+        factorX = (float)x / atlasSizeX;
         // Negated because UV v grows upward while y is measured downward.
-        factorY = (float)-y / (float)atlasSizeY;
+        factorY = (float)-y / atlasSizeY;
 
         Resize();
     }
