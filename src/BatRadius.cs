@@ -30,15 +30,13 @@ public class BatRadius : MonoBehaviour
     {
         // Check if the baseball is already inside the Raycast Collider.
         // If the baseball is inside, the player was too late to hit it.
-        float Diff = MaxZ - Ball.position.z;
-        if(Diff > 0)
+        if (Ball.position.z < MaxZ)
         {
             // The ball is closer to the player than MaxZ
             float Perc = Mathf.InverseLerp(MaxZ, MinZ, Ball.position.z);
-            BatThreshold Thres = GetBatThreshold(Perc);
             // A Perc outside every threshold range makes GetBatThreshold return null, and this
             // line then throws.
-            return Thres.BatType;
+            return GetBatThreshold(Perc).BatType;
         }
         // 0 means a miss.
         return 0;
