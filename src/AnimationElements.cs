@@ -130,8 +130,7 @@ public class AnimationElements : MonoBehaviour
     {
         yield return new WaitForSeconds(1);
         // Check if ad was shown and account for loading time.
-        bool show = AdScript.Instance.ShowAd();
-        if (show)
+        if (AdScript.Instance.ShowAd())
             yield return new WaitForSeconds(1);
         // The Retry button becomes usable only after the one or two second wait, so a restart
         // cannot begin during the ad.
@@ -169,8 +168,7 @@ public class AnimationElements : MonoBehaviour
 
             // Select a random number to play one of the available animations for the BatType
             System.Random rnd = new System.Random();
-            int animCount = Animations[BatType];
-            int rndBat = rnd.Next(1, animCount+1);
+            int rndBat = rnd.Next(1, Animations[BatType]+1);
             Anim.SetInteger("BatRnd", rndBat);
             Anim.SetTrigger("Bat");
 
