@@ -35,7 +35,7 @@ public class GameScene
         Elements.RetryBtn.gameObject.SetActive(false);
         Elements.SpeedCurve = new AnimationCurve();
         Elements.Worms = new SpriteAnimator[3];
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Elements.Worms.Length; i++)
         {
             Elements.Worms[i] = Add<SpriteRenderer>().gameObject.AddComponent<SpriteAnimator>();
             Elements.Worms[i].Sprites = new[] { new Sprite(), new Sprite(), new Sprite() };
